@@ -1,0 +1,49 @@
+using UnityEngine;
+using TMPro;
+using UnityEngine.UI;
+
+/// <summary>
+/// Pickup prompt; equips only while the player has no other weapon.
+/// </summary>
+public class PickupDualSword : MonoBehaviour
+{
+    PlayerInteract pickup;
+    TextMeshProUGUI instructions;
+    RawImage background;
+    // Start is called before the first frame update
+    void Start()
+    {
+        pickup = GameObject.Find("Player").GetComponent<PlayerInteract>();
+        instructions = this.gameObject.GetComponentInChildren<TextMeshProUGUI>();
+        background = this.gameObject.GetComponentInChildren<RawImage>();
+        background.enabled = false;
+    }
+
+
+    private void OnTriggerStay(Collider other) {
+        if (other.GetComponent<Collider>().tag == "Player") {
+            background.enabled = true;
+            instructions.text = "Item: Dual Sword\nDamage: 7\nAttack in quick succession\nPress G to pick up item";
+            if (Input.GetKeyDown(KeyCode.G)) {
+                // All three other weapon flags must be clear, keeping at most one weapon equipped.
+                if (!pickup.gunEquipped && !pickup.swordEquipped && !pickup.bowEquipped) {
+                    pickup.dualSwordEquipped = true;
+                    // Both hand models are shown together; the flag alone decides the damage
+                    // dealt.
+                    pickup.RHDual.SetActive(true);
+                    pickup.LHDual.SetActive(true);
+                    // Deactivating the pickup also hides its prompt, since OnTriggerExit will not
+                    // run for it.
+                    this.gameObject.SetActive(false);
+                }
+            }
+        }
+    }
+
+    private void OnTriggerExit(Collider other) {
+        if (other.GetComponent<Collider>().tag == "Player") {
+            background.enabled = false;
+            instructions.text = "";
+        }
+    }
+}
