@@ -62,13 +62,14 @@ public class EnemyNav : MonoBehaviour
         if (distanceToTarget >= minDistanceToTarget && distanceToTarget <= maxDistanceToTarget) {
             PlayFootStep();
             animator.SetFloat("SpeedPercent", 1f);
+            agent.isStopped = false;
             agent.SetDestination(target.position);
    
         }
         else {
             animator.SetFloat("SpeedPercent", 0f);
-            // Stopping plus ResetPath drops the route when out of range; isStopped stays true, and
-            // SetDestination alone is relied on to resume.
+            // Stopping plus ResetPath drops the route when out of range; the chase clears isStopped
+            // again.
             agent.isStopped = true;
             agent.ResetPath();
         }
@@ -156,7 +157,6 @@ public class EnemyNav : MonoBehaviour
          // Impulse of 100 along the spawn's forward; the bullet object is removed after 2 s.
          Rigidbody bullet = Instantiate(bulletPrefab, bulletSpawn.transform.position, bulletSpawn.transform.rotation );
             bullet.AddForce(bulletSpawn.TransformDirection(Vector3.forward * 100), ForceMode.Impulse);
-            // Destroy receives the Rigidbody here, not its GameObject.
-            Destroy(bullet,2.0f);
+            Destroy(bullet.gameObject,2.0f);
     }
 }

@@ -8,21 +8,22 @@ public class HighScore : MonoBehaviour
 {
     public TextMeshProUGUI highscoreDisplay;
     /// <summary>
-    /// Starts at 0 each scene, not at the saved value, so the first kill overwrites the saved total
-    /// with 1.
+    /// Taken from the saved total on Start, so kills go on counting across scenes.
     /// </summary>
     public float kills; 
 
     public TextMeshProUGUI pageDisplay;
 
     /// <summary>
-    /// Likewise starts at 1, so a boss kill always saves page 2.
+    /// Likewise taken from the saved page on Start.
     /// </summary>
     public float pagelevel = 1;
      
     // Start is called before the first frame update
     void Start()
     {
+        kills = PlayerPrefs.GetFloat("HighScore", 0);
+        pagelevel = PlayerPrefs.GetFloat("Page", 1);
         highscoreDisplay.text = "Kills: " + PlayerPrefs.GetFloat("HighScore", 0);
         pageDisplay.text = "Page: " + PlayerPrefs.GetFloat("Page", 1);
        

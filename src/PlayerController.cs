@@ -34,6 +34,8 @@ public class PlayerController : MonoBehaviour
         public AudioClip footStepSFX;
         private float stepCooldown;
 
+        private Coroutine invul;
+
         
 
     // Start is called before the first frame update
@@ -91,10 +93,10 @@ public class PlayerController : MonoBehaviour
             // Turning off collision detection gives one second of immunity to enemy hitbox
             // triggers.
             controller.detectCollisions = false;
-            // StopCoroutine with a new enumerator does not stop the one already running, so an
-            // earlier roll can end immunity early.
-            StopCoroutine(Invul());
-            StartCoroutine(Invul());
+            if (invul != null) {
+                StopCoroutine(invul);
+            }
+            invul = StartCoroutine(Invul());
             animator.ResetTrigger("Roll");
             animator.SetTrigger("Roll");
             
