@@ -211,11 +211,11 @@ public static class Game
 
     static GameObject Weapon(GameObject player, string name)
     {
-        var weapon = Child(player, name, new Vector3(0, 0, 1));
+        var weapon = Child(player, name, new Vector3(0, 0, 2.5f));
         weapon.tag = "PHB";
         var hitbox = weapon.AddComponent<Collider>();
         hitbox.isTrigger = true;
-        hitbox.radius = 1f;
+        hitbox.radius = 2.5f;
         weapon.SetActive(false);
         return weapon;
     }
