@@ -441,6 +441,7 @@ namespace UnityEngine
             foreach (var g in roots) g.inScene = false;
             roots.Clear();
             destroys.Clear();
+            loads.Clear();
             contacts.Clear();
             scene = index;
             scenes[index]();
@@ -456,9 +457,9 @@ namespace UnityEngine
             foreach (var op in loads.ToList()) {
                 op.progress = Math.Min(0.9f, op.progress + 0.3f);
                 if (++op.frames <= 3) continue;
-                loads.Remove(op);
                 LoadScene(op.sceneIndex);
                 op.isDone = true;
+                break;
             }
 
             foreach (var b in All<MonoBehaviour>()) {
@@ -537,7 +538,8 @@ namespace UnityEngine.SceneManagement
 {
     public static class SceneManager
     {
-        // The load takes a few frames, its progress rising to 0.9; then the old scene goes and the new one is built.
+        // The load takes a few frames, its progress rising to 0.9; then the old scene goes and the new one
+        // is built, in place of any other load still waiting.
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex)
         {
             var operation = new AsyncOperation { sceneIndex = sceneBuildIndex };
