@@ -129,9 +129,7 @@ public static class Game
         gunner.GetComponent<Animator>().AddClip("Shoot", "Shoot", 0.5f, (0.1f, "ShootyBoy"));
         var bullet = Engine.Prefab("Bullet");
         bullet.tag = "EHB";
-        var hitbox = bullet.AddComponent<Collider>();
-        hitbox.isTrigger = true;
-        hitbox.radius = 1.5f;
+        Trigger(bullet, 1.5f);
         gunner.bulletPrefab = bullet.AddComponent<Rigidbody>();
         gunner.bulletSpawn = Child(gunner.gameObject, "Bullet Spawn", new Vector3(0, 0, 1.5f)).transform;
         gunner.gunShotSFX = Clip("gunshot");
@@ -163,9 +161,7 @@ public static class Game
     {
         var pickup = new GameObject(name);
         pickup.transform.position = at;
-        var trigger = pickup.AddComponent<Collider>();
-        trigger.isTrigger = true;
-        trigger.radius = 1f;
+        Trigger(pickup, 1f);
         pickup.AddComponent<T>();
         Child(pickup, "Instructions", Vector3.up).AddComponent<TextMeshProUGUI>();
         Child(pickup, "Background", Vector3.up).AddComponent<RawImage>();
@@ -202,9 +198,7 @@ public static class Game
     {
         var sword = Child(enemy, "Sword", new Vector3(0, 0, 4));
         sword.tag = "EHB";
-        var hitbox = sword.AddComponent<Collider>();
-        hitbox.isTrigger = true;
-        hitbox.radius = 3.5f;
+        var hitbox = Trigger(sword, 3.5f);
         hitbox.enabled = false;
         return hitbox;
     }
@@ -213,11 +207,17 @@ public static class Game
     {
         var weapon = Child(player, name, new Vector3(0, 0, 2.5f));
         weapon.tag = "PHB";
-        var hitbox = weapon.AddComponent<Collider>();
-        hitbox.isTrigger = true;
-        hitbox.radius = 2.5f;
+        Trigger(weapon, 2.5f);
         weapon.SetActive(false);
         return weapon;
+    }
+
+    static Collider Trigger(GameObject owner, float radius)
+    {
+        var trigger = owner.AddComponent<Collider>();
+        trigger.isTrigger = true;
+        trigger.radius = radius;
+        return trigger;
     }
 
     static GameObject Child(GameObject parent, string name, Vector3 local)
