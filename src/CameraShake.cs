@@ -15,9 +15,9 @@ public class CameraShake : MonoBehaviour
             float x = Random.Range(-1f, 1f) * magnitude;
             float y = Random.Range(-1f, 1f) * magnitude;
 
-            // Only x and y jitter, each within plus or minus magnitude; z keeps its original
-            // depth.
-            transform.localPosition = new Vector3(x, y, originalPos.z);
+            // Only x and y jitter, each within plus or minus magnitude of the original; z keeps its
+            // original depth.
+            transform.localPosition = new Vector3(originalPos.x + x, originalPos.y + y, originalPos.z);
 
             elapsed += Time.deltaTime;
 

@@ -113,12 +113,11 @@ public class EnemyHealth : MonoBehaviour
                 takeDmgOnce = true;
                 curHealth -= player.gunDmg;
                 healthBar.value = curHealth / maxHealth;
-                
+                StartCoroutine(clearDamageTaken());
             }
-            // Each hit starts a new clear timer, so an earlier timer can blank a later number
-            // early.
+            // The clear timer starts with the damage, so it also blanks the numbers of the
+            // contacts after it.
             damageTaken.text = player.gunDmg + "";
-            StartCoroutine(clearDamageTaken());
             }
 
             if (player.dualSwordEquipped) {
@@ -127,10 +126,9 @@ public class EnemyHealth : MonoBehaviour
                 takeDmgOnce = true;
                 curHealth -= player.dualDmg;
                 healthBar.value = curHealth / maxHealth;
-                
+                StartCoroutine(clearDamageTaken());
             }
             damageTaken.text = player.dualDmg + "";
-            StartCoroutine(clearDamageTaken());
             }
 
             if (player.swordEquipped) {
@@ -139,10 +137,9 @@ public class EnemyHealth : MonoBehaviour
                 takeDmgOnce = true;
                 curHealth -= player.swordDmg;
                 healthBar.value = curHealth / maxHealth;
-                
+                StartCoroutine(clearDamageTaken());
             }
             damageTaken.text = player.swordDmg + "";
-            StartCoroutine(clearDamageTaken());
             }
             if (player.bowEquipped) {
                 if (!takeDmgOnce)
@@ -150,10 +147,9 @@ public class EnemyHealth : MonoBehaviour
                 takeDmgOnce = true;
                 curHealth -= player.bowDmg;
                 healthBar.value = curHealth / maxHealth;
-                
+                StartCoroutine(clearDamageTaken());
             }
            damageTaken.text = player.bowDmg + "";
-            StartCoroutine(clearDamageTaken());
             }
             
         }

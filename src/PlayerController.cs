@@ -77,13 +77,11 @@ public class PlayerController : MonoBehaviour
 
     void Move (Vector2 inputDir, bool running) {
         if (inputDir != Vector2.zero) {
-            
+            // Example: input (1,0) with the camera at yaw 90 gives a target heading of 180 degrees.
+            float targetRotation = Mathf.Atan2(inputDir.x, inputDir.y) * Mathf.Rad2Deg + cameraT.eulerAngles.y;
+            transform.eulerAngles = Vector3.up * Mathf.SmoothDampAngle(transform.eulerAngles.y, targetRotation, ref turnSmoothVelocity, GetModifiedSmoothTime (turnSmoothTime));
             PlayFootStep();
         }
-        // Example: input (1,0) with the camera at yaw 90 gives a target heading of 180 degrees.
-        float targetRotation = Mathf.Atan2(inputDir.x, inputDir.y) * Mathf.Rad2Deg + cameraT.eulerAngles.y;
-        // With no input Atan2(0,0) is 0, so the player turns toward the camera's yaw.
-        transform.eulerAngles = Vector3.up * Mathf.SmoothDampAngle(transform.eulerAngles.y, targetRotation, ref turnSmoothVelocity, GetModifiedSmoothTime (turnSmoothTime));
         float targetSpeed = ((running) ? runSpeed : walkSpeed) * inputDir.magnitude;
 
         if (Input.GetKeyDown(KeyCode.E)) {

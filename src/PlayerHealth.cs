@@ -37,7 +37,7 @@ public class PlayerHealth : MonoBehaviour
     void Update()
     {
 
-        if (curHealth < maxHealth) {
+        if (curHealth < maxHealth && curHealth > 0f) {
             // Regenerates 3 per second by default; health is clamped to the maximum below.
             curHealth += regen * Time.deltaTime;
             healthBar.value = curHealth / maxHealth;
@@ -66,9 +66,8 @@ public class PlayerHealth : MonoBehaviour
                 takeDmgOnce = true;
                 curHealth -= 20;
                 healthBar.value = curHealth / maxHealth;
-                
+                StartCoroutine(clearDamageTaken());
             }
-            StartCoroutine(clearDamageTaken());
             animator.SetTrigger("Hit");
         }
     }

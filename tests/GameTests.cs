@@ -255,8 +255,8 @@ public class GameTests
         var shake = camera.GetComponent<CameraShake>();
         shake.StartCoroutine(shake.Shake(0.5f, 0.3f));
         for (int i = 0; i < 10; i++) {
-            Assert.InRange(camera.localPosition.x, -0.3f, 0.3f);
-            Assert.InRange(camera.localPosition.y, -0.3f, 0.3f);
+            Assert.InRange(camera.localPosition.x, start.x - 0.3f, start.x + 0.3f);
+            Assert.InRange(camera.localPosition.y, start.y - 0.3f, start.y + 0.3f);
             Assert.Equal(-3f, camera.localPosition.z);
             Run(1);
         }
