@@ -79,17 +79,17 @@ public class Enemy : MonoBehaviour
     }
 
     void UpdateTarget () {
-        GameObject[] player = GameObject.FindGameObjectsWithTag(enemyTag);
+        GameObject[] players = GameObject.FindGameObjectsWithTag(enemyTag);
         float shortestDistance = Mathf.Infinity;
         GameObject closestPlayer = null;
 
-        foreach (GameObject players in player) {
-            float distance = Vector3.Distance (transform.position, players.transform.position);
+        foreach (GameObject player in players) {
+            float distance = Vector3.Distance (transform.position, player.transform.position);
             if (distance < shortestDistance) {
                 shortestDistance = distance;
                 // Updated only when a player is found, so with no players it keeps its last value.
                 distanceToTarget = distance;
-                closestPlayer = players;
+                closestPlayer = player;
             }
         }
         // An existing target is kept even once every player is beyond max range.

@@ -87,16 +87,16 @@ public class EnemyNav : MonoBehaviour
     }
 
     void UpdateTarget () {
-        GameObject[] player = GameObject.FindGameObjectsWithTag(enemyTag);
+        GameObject[] players = GameObject.FindGameObjectsWithTag(enemyTag);
         float shortestDistance = Mathf.Infinity;
         GameObject closestPlayer = null;
 
-        foreach (GameObject players in player) {
-            float distance = Vector3.Distance (transform.position, players.transform.position);
+        foreach (GameObject player in players) {
+            float distance = Vector3.Distance (transform.position, player.transform.position);
             if (distance < shortestDistance) {
                 shortestDistance = distance;
                 distanceToTarget = distance;
-                closestPlayer = players;
+                closestPlayer = player;
             }
         }
         if (closestPlayer != null && shortestDistance <= maxDistanceToTarget) {
