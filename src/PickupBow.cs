@@ -7,13 +7,13 @@ using UnityEngine.UI;
 /// </summary>
 public class PickupBow : MonoBehaviour
 {
-    PlayerInteract pickup;
+    PlayerInteract player;
     TextMeshProUGUI instructions;
     RawImage background;
     // Start is called before the first frame update
     void Start()
     {
-        pickup = GameObject.Find("Player").GetComponent<PlayerInteract>();
+        player = GameObject.Find("Player").GetComponent<PlayerInteract>();
         instructions = this.gameObject.GetComponentInChildren<TextMeshProUGUI>();
         background = this.gameObject.GetComponentInChildren<RawImage>();
         background.enabled = false;
@@ -28,10 +28,10 @@ public class PickupBow : MonoBehaviour
             // GetKeyDown inside OnTriggerStay depends on a physics step landing in the same frame
             // as the press, so a press can be missed.
             if (Input.GetKeyDown(KeyCode.G)) {
-               if (!pickup.swordEquipped && !pickup.dualSwordEquipped && !pickup.gunEquipped) {
-                   pickup.bowEquipped = true;
-                   pickup.bowPrefab.SetActive(true);
-                   pickup.quiverPrefab.SetActive(true);
+               if (!player.swordEquipped && !player.dualSwordEquipped && !player.gunEquipped) {
+                   player.bowEquipped = true;
+                   player.bowPrefab.SetActive(true);
+                   player.quiverPrefab.SetActive(true);
                    // Deactivating the pickup also hides its prompt, since OnTriggerExit will not
                    // run for it.
                    this.gameObject.SetActive(false);

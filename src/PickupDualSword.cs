@@ -7,13 +7,13 @@ using UnityEngine.UI;
 /// </summary>
 public class PickupDualSword : MonoBehaviour
 {
-    PlayerInteract pickup;
+    PlayerInteract player;
     TextMeshProUGUI instructions;
     RawImage background;
     // Start is called before the first frame update
     void Start()
     {
-        pickup = GameObject.Find("Player").GetComponent<PlayerInteract>();
+        player = GameObject.Find("Player").GetComponent<PlayerInteract>();
         instructions = this.gameObject.GetComponentInChildren<TextMeshProUGUI>();
         background = this.gameObject.GetComponentInChildren<RawImage>();
         background.enabled = false;
@@ -26,12 +26,12 @@ public class PickupDualSword : MonoBehaviour
             instructions.text = "Item: Dual Sword\nDamage: 7\nAttack in quick succession\nPress G to pick up item";
             if (Input.GetKeyDown(KeyCode.G)) {
                 // All three other weapon flags must be clear, keeping at most one weapon equipped.
-                if (!pickup.gunEquipped && !pickup.swordEquipped && !pickup.bowEquipped) {
-                    pickup.dualSwordEquipped = true;
+                if (!player.gunEquipped && !player.swordEquipped && !player.bowEquipped) {
+                    player.dualSwordEquipped = true;
                     // Both hand models are shown together; the flag alone decides the damage
                     // dealt.
-                    pickup.RHDual.SetActive(true);
-                    pickup.LHDual.SetActive(true);
+                    player.RHDual.SetActive(true);
+                    player.LHDual.SetActive(true);
                     // Deactivating the pickup also hides its prompt, since OnTriggerExit will not
                     // run for it.
                     this.gameObject.SetActive(false);

@@ -7,13 +7,13 @@ using UnityEngine.UI;
 /// </summary>
 public class PickupGun : MonoBehaviour
 {
-    PlayerInteract pickup;
+    PlayerInteract player;
     TextMeshProUGUI instructions;
     RawImage background;
     // Start is called before the first frame update
     void Start()
     {
-        pickup = GameObject.Find("Player").GetComponent<PlayerInteract>();
+        player = GameObject.Find("Player").GetComponent<PlayerInteract>();
         instructions = this.gameObject.GetComponentInChildren<TextMeshProUGUI>();
         background = this.gameObject.GetComponentInChildren<RawImage>();
         background.enabled = false;
@@ -28,9 +28,9 @@ public class PickupGun : MonoBehaviour
             // as the press, so a press can be missed.
             if (Input.GetKeyDown(KeyCode.G)) {
                 // All three other weapon flags must be clear, keeping at most one weapon equipped.
-                if (!pickup.swordEquipped && !pickup.dualSwordEquipped && !pickup.bowEquipped) {
-                    pickup.gunEquipped = true;
-                    pickup.gunPrefab.SetActive(true);
+                if (!player.swordEquipped && !player.dualSwordEquipped && !player.bowEquipped) {
+                    player.gunEquipped = true;
+                    player.gunPrefab.SetActive(true);
                     // Deactivating the pickup also hides its prompt, since OnTriggerExit will not
                     // run for it.
                     this.gameObject.SetActive(false);
