@@ -12,7 +12,7 @@ public class PlayerController : MonoBehaviour
         public float turnSmoothTime = 0.2f;
         private float turnSmoothVelocity;
         public float speedSmoothTime = 0.1f;
-        private float speedSmoothVeloctiy;
+        private float speedSmoothVelocity;
         private float currentSpeed;
         private float velocityY;
         public float gravity = -12f;
@@ -102,7 +102,7 @@ public class PlayerController : MonoBehaviour
    
 
         }
-        currentSpeed = Mathf.SmoothDamp(currentSpeed, targetSpeed, ref speedSmoothVeloctiy, GetModifiedSmoothTime (speedSmoothTime));
+        currentSpeed = Mathf.SmoothDamp(currentSpeed, targetSpeed, ref speedSmoothVelocity, GetModifiedSmoothTime (speedSmoothTime));
         // Gravity accumulates every frame and is cleared only after a grounded Move, so grounding
         // keeps being tested.
         velocityY += Time.deltaTime * gravity;
