@@ -131,7 +131,7 @@ public class EnemyNav : MonoBehaviour
     /// </summary>
     public void DHhit () {
         swordHB.enabled = true;
-        StartCoroutine(SwordStrikeStop2());
+        StartCoroutine(SwordStrikeStopAfterDelay());
 
     }
 
@@ -142,7 +142,7 @@ public class EnemyNav : MonoBehaviour
         swordHB.enabled = false;
     }
 
-    IEnumerator SwordStrikeStop2 () {
+    IEnumerator SwordStrikeStopAfterDelay () {
         yield return new WaitForSeconds(0.2f);
         swordHB.enabled = false;
     }
